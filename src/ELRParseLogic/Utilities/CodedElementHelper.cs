@@ -60,6 +60,30 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
             }
             return nBestMatch;//default value   
         }        
+
+        /// <summary>
+        /// Works as the ethnic group one, without the Non-Hispanic check: the first race text that
+        /// contains the description, then the display value, else 3915 (Unknown).
+        /// </summary>
+        public static int HHLPSSVocabValue(this ELRPatientRaceDTO dto)
+        {
+            int unknown = 3915;
+            return firstContaining(typeof(PersonRaceEnum), dto.RaceDescription())
+                ?? (dto.DisplayValue != null ? firstContaining(typeof(PersonRaceEnum), removeSpaces(dto.DisplayValue)) : null)
+                ?? unknown;
+        }
+
+        private static int? firstContaining(Type vocabulary, string text)
+        {
+            foreach (int value in Enum.GetValues(vocabulary))
+            {
+                if (ParseUtils.GetVocabularyEnumText(vocabulary, value.ToString()).Contains(text))
+                {
+                    return value;
+                }
+            }
+            return null;
+        }
     }
 
    

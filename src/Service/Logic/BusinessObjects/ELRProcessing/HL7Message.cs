@@ -273,7 +273,7 @@ namespace DALRIVIK.Lead.HHLPSS.Service.Logic.BusinessObjects.ELRProcessing
         public int ProviderIdentifier { get; set; }
         public int OrderFacilityIdentifier { get; set; }
         public int LaboratoryIdentifier { get; set; }
-        public BusinessObjects.ELRPatient? MessagePatient { get; set; }
+        public ELRPatient? MessagePatient { get; set; }
         public PatientInfoDTO? ParsedPatient { get; set; }
 
         public bool ParserError { get; set; }
