@@ -15,14 +15,14 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.BusinessObjects
 
 
 		/// <summary>
-		/// Field 0 is the segment name itself, so these indexes sit one below the HL7 field
-		/// numbers; a short segment throws when getField returns null.
+		/// Field 0 is the segment name itself, so field n of the segment is fieldsArr[n]; a short
+		/// segment throws when getField returns null.
 		/// </summary>
-		public string ChildObjectCount => getField(0).GetComponentString(0);
+		public string ChildObjectCount => getField(1).GetComponentString(0);
 
-		public string Comment => getField(1).GetComponentString(0);
+		public string Comment => getField(2).GetComponentString(0);
 
-		public string Totals => getField(2).GetComponentString(0);
+		public string Totals => getField(3).GetComponentString(0);
 
 	}
 }

@@ -311,9 +311,8 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
         private static void outputBloodLeadTestDetails(LabTestDTO l)
         {
             Console.WriteLine("Test Date: " + l.TieredDate.ToLongDateString() + " Patient: " + l.myPatient);
-            // The "Units" label prints TestReason, and the result is prefixed with its comparator,
-            // e.g. "<" and "3.3" give "<3.3".
-            Console.WriteLine("Units: " + l.TestReason + ", - Result: " + l.ResultComparator + l.TestResultString + "   Test Method: " + l.TestMethod + "| " + l.ReferringLabName);
+            // The result is prefixed with its comparator, e.g. "<" and "3.3" give "<3.3".
+            Console.WriteLine("Units: " + l.TestUnits + ", - Result: " + l.ResultComparator + l.TestResultString + "   Test Method: " + l.TestMethod + "| " + l.ReferringLabName);
         }
 
         /// <summary>
