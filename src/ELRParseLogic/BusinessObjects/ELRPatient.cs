@@ -1420,8 +1420,8 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.BusinessObjects
         /// <returns>Zinc or Blood, depending on what type of test was conducted. Blood is returned as the default.</returns>
         public static int HHLPSSBloodSampleType(string elrcodeval)
         {
-            // The tests are applied in order. Text containing both a zinc term and "LEAD" or
-            // "BLOOD" is overwritten to "blood", so it maps to the blood code.
+            // The tests are applied in order. A zinc term first sets the text to "zinc", so text
+            // that also names lead or blood still maps to the zinc code.
             if (elrcodeval.ToUpper().Trim().Contains("ZPP") || elrcodeval.ToUpper().Trim().Contains("ZINC")
                 || elrcodeval.ToUpper().Trim().Contains("PROTOPORPHYRIN") || elrcodeval.ToUpper().Trim().Contains("PROTOPOPHYRIN"))
             {
