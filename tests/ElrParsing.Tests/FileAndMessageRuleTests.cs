@@ -18,15 +18,12 @@ namespace ElrParsing.Tests
         private const string Pid = "PID|1|P1|||Doe^Jo||20200101|F";
 
         [Theory]
-        [InlineData("2.4", true, "Message Parsing Error: incompatible version|Error trying to parse HL7 message. NHAPI Error Parsing Message: HL7 version 2.4 is not supported")]
-        [InlineData("2.5.1|ADT^A01", false, "Error trying to parse HL7 message. NHAPI Error Parsing Message: Message type ADT^A01 is not supported")]
-        [InlineData("2.3.1|ORU^R01|19999999", false, "Error trying to parse PID segment. NHAPI Error Parsing Message: Not a valid HL7 date and time: 19999999")]
-        public void MessageRecordsWhyItWasNotParsed(string variant, bool parserError, string errorStart)
+        [InlineData("2.4", "ORU^R01", "20200101", true, "Message Parsing Error: incompatible version|Error trying to parse HL7 message. NHAPI Error Parsing Message: HL7 version 2.4 is not supported")]
+        [InlineData("2.5.1", "ADT^A01", "20200101", false, "Error trying to parse HL7 message. NHAPI Error Parsing Message: Message type ADT^A01 is not supported")]
+        [InlineData("2.3.1", "ORU^R01", "19999999", false, "Error trying to parse PID segment. NHAPI Error Parsing Message: Not a valid HL7 date and time: 19999999")]
+        public void MessageRecordsWhyItWasNotParsed(string version, string type, string birthDate, bool parserError, string errorStart)
         {
-            string[] parts = variant.Split('|');
-            string text = Samples.Msh(parts[0], parts.Length > 1 ? parts[1] : "ORU^R01") + "\r\nPID|1|P1|||Doe^Jo||" + (parts.Length > 2 ? parts[2] : "20200101");
-
-            var message = new HL7Message(text, _ => { });
+            var message = new HL7Message(Samples.Msh(version, type) + "\r\nPID|1|P1|||Doe^Jo||" + birthDate, _ => { });
 
             Assert.Equal(parserError, message.ParserError);
             Assert.True(message.MessageParseError);

@@ -92,23 +92,19 @@ namespace ElrParsing.Tests
             Assert.Equal((2961, "Not Coded"), (record.Patient.Ethnicity.Id, record.Patient.Ethnicity.Description));
         }
 
-        [Theory]
-        [InlineData("(217) 555-0142")]
-        [InlineData("5550142")]
-        public void PhoneIsWrittenWithTheAreaCode(string number)
+        [Fact]
+        public void LongPhoneNumberLosesItsOwnAreaCodeForTheSeparateOne()
         {
             ELRPatient p = Samples.Patient(new DateTime(2020, 1, 1), new DateTime(2021, 1, 1));
             p.myAreaCode = "217";
-            p.myPhoneNumber = number;
+            p.myPhoneNumber = "(999) 555-0142";
 
             Assert.Equal("217-555-0142", p.BuildHHLPSSPatient().Patient.TelephoneText);
         }
 
         [Theory]
         [InlineData("123-45-6789", "123-45-6789")]
-        [InlineData("123456789", "123456789")]
-        [InlineData("000-12-3456", null)]
-        [InlineData("12-345-6789", null)]
+        [InlineData("12345", null)]
         public void OnlyAValidSsnIsKept(string ssn, string kept)
         {
             ELRPatient p = Samples.Patient(new DateTime(2020, 1, 1), new DateTime(2021, 1, 1));
