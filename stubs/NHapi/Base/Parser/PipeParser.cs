@@ -38,7 +38,7 @@ namespace NHapi.Base.Parser
             };
             oru.Version = version;
 
-            AbstractGroup result = null, patient = null, order = null, observation = null, specimen = null, noteHolder = null;
+            AbstractGroup result = null, patient = null, order = null, specimen = null, noteHolder = null;
             bool orderHasObr = false;
             AbstractGroup New(AbstractGroup parent, string name) => (AbstractGroup)parent.AddNew(name);
             AbstractGroup NewOrder()
@@ -56,7 +56,7 @@ namespace NHapi.Base.Parser
                     case "PID":
                         result = New(oru, "PATIENT_RESULT");
                         owner = noteHolder = patient = New(result, "PATIENT");
-                        order = observation = specimen = null;
+                        order = specimen = null;
                         break;
                     case "NK1":
                         owner = patient;
@@ -65,10 +65,10 @@ namespace NHapi.Base.Parser
                     case "OBR":
                         owner = noteHolder = fields[0] == "ORC" || order == null || orderHasObr ? NewOrder() : order;
                         orderHasObr |= fields[0] == "OBR";
-                        observation = specimen = null;
+                        specimen = null;
                         break;
                     case "OBX":
-                        owner = specimen ?? (noteHolder = observation = New(order ?? NewOrder(), "OBSERVATION"));
+                        owner = specimen ?? (noteHolder = New(order ?? NewOrder(), "OBSERVATION"));
                         break;
                     case "SPM":
                         owner = specimen = (order ?? NewOrder()).Knows("SPECIMEN") ? New(order, "SPECIMEN") : null;
