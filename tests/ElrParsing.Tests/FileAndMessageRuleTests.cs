@@ -54,6 +54,17 @@ namespace ElrParsing.Tests
         }
 
         [Fact]
+        public void FileWithoutABatchKeepsItsLastMessageAtFts()
+        {
+            var lines = Samples.Text(Samples.Batch251).Split("\r\n").Where(l => !l.StartsWith("BHS") && !l.StartsWith("BTS"));
+            var file = new HL7File("f", string.Join("\r\n", lines), NullLogger.Instance);
+
+            Assert.Equal((2, 2), (file.fileMessages.Count, file.NumberOfMessages));
+            Assert.Equal("Nguyen", file.fileMessages[1].MessagePatient.myLastname);
+            Assert.Equal("FILE0001", file.FileNameControlID);
+        }
+
+        [Fact]
         public void FileStopsAtAnUnexpectedFirstLine()
         {
             var file = new HL7File("f", Pid + "\n" + Samples.Msh("2.3.1"), NullLogger.Instance);

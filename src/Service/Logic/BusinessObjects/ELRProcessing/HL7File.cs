@@ -146,7 +146,7 @@ namespace DALRIVIK.Lead.HHLPSS.Service.Logic.BusinessObjects.ELRProcessing
 						// MSH: We start a new message
 					case "MSH":
 						// A message is stored only when the next MSH starts, so the last message
-						// is stored by BTS or by the last line of the file.
+						// is stored by BTS, by FTS or by the last line of the file.
 						if (msgCount > 0)
 						{
 							var mh = new HL7Message(hl7Message, l => { });
@@ -194,6 +194,12 @@ namespace DALRIVIK.Lead.HHLPSS.Service.Logic.BusinessObjects.ELRProcessing
 							AddWarning("Reached an FTS while before BTS. Going to assume a missing batch termination segment (BTS)");
 							ProcessBatch(i);
 						}
+						// Without a batch no BTS stored the last message, so FTS stores it
+						else if (HasBatches == BatchStatus.None && msgCount > 0)
+						{
+							fileMessages.Add(new HL7Message(hl7Message, l => { }));
+							hbatch._hMessages.Add(hl7Message);
+						}
 
 						// Set file details from FHS
 						SetFileDetails(Header);
@@ -222,8 +228,8 @@ namespace DALRIVIK.Lead.HHLPSS.Service.Logic.BusinessObjects.ELRProcessing
 						}
 
 						hl7Message += FileLines[i] + Environment.NewLine;
-						// On the last line the open message is stored, since no later MSH or BTS
-						// will do so.
+						// On the last line the open message is stored, since no later MSH, BTS
+						// or FTS will do so.
 						if (i == FileLines.Count - 1)
 						{
 							var mh = new HL7Message(hl7Message, l => { });
