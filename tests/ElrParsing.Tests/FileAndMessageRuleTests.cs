@@ -65,6 +65,16 @@ namespace ElrParsing.Tests
         }
 
         [Fact]
+        public void FileWithTwoBatchesKeepsEachMessageOnce()
+        {
+            string batch = "BHS|^~\\&|A|B|C|D|20240101||||B1\n" + Samples.Msh("2.3.1") + "\n" + Pid + "\nBTS|1\n";
+            var file = new HL7File("f", batch + batch + "FTS|2", NullLogger.Instance);
+
+            Assert.Equal(2, file.fileMessages.Count);
+            Assert.All(file.HL7BatchList, b => Assert.Single(b._hMessages));
+        }
+
+        [Fact]
         public void FileStopsAtAnUnexpectedFirstLine()
         {
             var file = new HL7File("f", Pid + "\n" + Samples.Msh("2.3.1"), NullLogger.Instance);

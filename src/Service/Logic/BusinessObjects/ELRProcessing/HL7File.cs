@@ -109,6 +109,7 @@ namespace DALRIVIK.Lead.HHLPSS.Service.Logic.BusinessObjects.ELRProcessing
 				// The no-op delegate discards anything HL7Message reports.
 				var mh = new HL7Message(hl7Message, l => { });
 				fileMessages.Add(mh);
+				hl7Message = "";
 
 				batchSegments.Add(new HL7Segment(FileLines[indx], '|'));
 				hbatch.TerminatorSegment = new HL7Segment(FileLines[indx], '|');
@@ -146,8 +147,9 @@ namespace DALRIVIK.Lead.HHLPSS.Service.Logic.BusinessObjects.ELRProcessing
 						// MSH: We start a new message
 					case "MSH":
 						// A message is stored only when the next MSH starts, so the last message
-						// is stored by BTS, by FTS or by the last line of the file.
-						if (msgCount > 0)
+						// is stored by BTS, by FTS or by the last line of the file. Once stored it is
+						// cleared, so it is not stored again.
+						if (msgCount > 0 && !string.IsNullOrWhiteSpace(hl7Message))
 						{
 							var mh = new HL7Message(hl7Message, l => { });
 							fileMessages.Add(mh);
@@ -199,6 +201,7 @@ namespace DALRIVIK.Lead.HHLPSS.Service.Logic.BusinessObjects.ELRProcessing
 						{
 							fileMessages.Add(new HL7Message(hl7Message, l => { }));
 							hbatch._hMessages.Add(hl7Message);
+							hl7Message = "";
 						}
 
 						// Set file details from FHS
@@ -230,7 +233,7 @@ namespace DALRIVIK.Lead.HHLPSS.Service.Logic.BusinessObjects.ELRProcessing
 						hl7Message += FileLines[i] + Environment.NewLine;
 						// On the last line the open message is stored, since no later MSH, BTS
 						// or FTS will do so.
-						if (i == FileLines.Count - 1)
+						if (i == FileLines.Count - 1 && !string.IsNullOrWhiteSpace(hl7Message))
 						{
 							var mh = new HL7Message(hl7Message, l => { });
 							fileMessages.Add(mh);
@@ -377,8 +380,9 @@ namespace DALRIVIK.Lead.HHLPSS.Service.Logic.BusinessObjects.ELRProcessing
 				else
 				{
 					// When field 6 is missing, CreationTimeString keeps its earlier value, which
-					// ParseExact then reads; a null string throws and gives 1900-01-01.
+					// ParseExact then reads; without one the time is now.
 					CreationTime = DateTime.Now;
+					CreationTimeString ??= CreationTime.ToString("yyyyMMddHHmmss", CultureInfo.InvariantCulture);
 				}
 
 				CreationTime = DateTime.ParseExact(CreationTimeString, "yyyyMMddHHmmss", CultureInfo.InvariantCulture);

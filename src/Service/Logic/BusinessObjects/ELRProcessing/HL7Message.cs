@@ -181,9 +181,8 @@ namespace DALRIVIK.Lead.HHLPSS.Service.Logic.BusinessObjects.ELRProcessing
                 }
                 try
                 {
-                    // If the patient parse failed, MessagePatient is null here and the resulting
-                    // exception is recorded as a provider error.
-                    _orderProvider = MessagePatient.Provider;
+                    // If the patient parse failed, MessagePatient is null here and so are these.
+                    _orderProvider = MessagePatient?.Provider;
                 }
                 catch (Exception ex)
                 {
@@ -194,7 +193,7 @@ namespace DALRIVIK.Lead.HHLPSS.Service.Logic.BusinessObjects.ELRProcessing
                 }
                 try
                 {
-                    _orderingFacility = MessagePatient.PatientMedicalOrganization;
+                    _orderingFacility = MessagePatient?.PatientMedicalOrganization;
                 }
                 catch (Exception ex)
                 {
@@ -204,7 +203,7 @@ namespace DALRIVIK.Lead.HHLPSS.Service.Logic.BusinessObjects.ELRProcessing
                 }
                 try
                 {
-                    _prodLab = MessagePatient.AnalysisLaboratory;
+                    _prodLab = MessagePatient?.AnalysisLaboratory;
                 }
                 catch (Exception ex)
                 {
