@@ -14,9 +14,9 @@ namespace ElrParsing.Tests
     /// </summary>
     public class PatientRuleTests
     {
-        private static ELRPatient Parse(string version, string obx, string orc = "ORC|RE", string obr = "OBR|1")
+        private static ELRPatient Parse(string version, string obx, string orc = "ORC|RE", string obr = "OBR|1", string pid = "PID|1|P1|||Doe^Jo||20200101|F")
         {
-            string text = string.Join("\r", Samples.Msh(version), "PID|1|P1|||Doe^Jo||20200101|F", orc, obr, obx);
+            string text = string.Join("\r", Samples.Msh(version), pid, orc, obr, obx);
             return ParseUtils.getPatient(new PipeParser().Parse(text), version);
         }
 
@@ -48,6 +48,30 @@ namespace ElrParsing.Tests
 
             Assert.Equal(code, test.TestResultsCode);
             Assert.Equal(missing, test.parserErrors.Contains("Field: *Test Result: Missing Required Data Element"));
+        }
+
+        [Fact]
+        public void ObrSpecimenSourceIsPreferredToSpm()
+        {
+            LabTestDTO test = Parse("2.5.1", "OBX|1|NM|||4.2\rSPM|1|||^Capillary", obr: "OBR|1||||||||||||||BLDV").myBloodLeadTests[0];
+
+            Assert.Equal("BLDV", test.TestMethod);
+        }
+
+        [Fact]
+        public void MalformedObservationDateIsRecordedOnTheTest()
+        {
+            LabTestDTO test = Parse("2.3.1", "OBX|1|NM|||4.2", obr: "OBR|1||||||2024-07-10").myBloodLeadTests[0];
+
+            Assert.Contains("Field: *Observation Time: Missing Required Data Element", test.parserErrors);
+        }
+
+        [Fact]
+        public void Pid3RecordNumberAndSsnStayWithoutPid4AndPid19()
+        {
+            ELRPatient p = Parse("2.3.1", "OBX|1|NM|||4.2", pid: "PID|1|P1|MR1^^^^MR~123-45-6789^^^^SS||Doe^Jo||20200101|F");
+
+            Assert.Equal(("MR1", "123-45-6789"), (p.MedicalRecordNumber, p.SocialSecurityNumber));
         }
 
         [Theory]
@@ -92,12 +116,14 @@ namespace ElrParsing.Tests
             Assert.Equal((2961, "Not Coded"), (record.Patient.Ethnicity.Id, record.Patient.Ethnicity.Description));
         }
 
-        [Fact]
-        public void LongPhoneNumberLosesItsOwnAreaCodeForTheSeparateOne()
+        [Theory]
+        [InlineData("(999) 555-0142")]
+        [InlineData("555-0142")]
+        public void LongPhoneNumberLosesItsOwnAreaCodeForTheSeparateOne(string number)
         {
             ELRPatient p = Samples.Patient(new DateTime(2020, 1, 1), new DateTime(2021, 1, 1));
             p.myAreaCode = "217";
-            p.myPhoneNumber = "(999) 555-0142";
+            p.myPhoneNumber = number;
 
             Assert.Equal("217-555-0142", p.BuildHHLPSSPatient().Patient.TelephoneText);
         }

@@ -562,7 +562,7 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.BusinessObjects
             return model;
         }
         
-        public ELRPatient(Object[] items)
+        public ELRPatient(Object[] items) : this()
         {
             myID = (String)items[0];
             myGender = "";
@@ -805,12 +805,12 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.BusinessObjects
 
             if (myPhoneNumber != null && myPhoneNumber != string.Empty)
             {
-                // A number longer than 7 characters is assumed to include an area code. Formatting
-                // is stripped and the first 3 digits are dropped, so the separate myAreaCode is
+                // Formatting is stripped. A number then longer than 7 digits is assumed to include
+                // an area code, and its first 3 digits are dropped, so the separate myAreaCode is
                 // used instead. Example: "(555) 123-4567" becomes "5551234567", then "1234567".
+                myPhoneNumber = myPhoneNumber.Replace(" ", "").Replace("(", "").Replace(")", "").Replace("-", "");
                 if (myPhoneNumber.Length > 7)
                 {
-                    myPhoneNumber = myPhoneNumber.Replace(" ", "").Replace("(", "").Replace(")", "").Replace("-", "");
                     myPhoneNumber = myPhoneNumber.Remove(0, 3);
                 }
             }

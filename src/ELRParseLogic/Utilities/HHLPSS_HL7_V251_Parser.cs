@@ -176,6 +176,7 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
             oAddress.myCityName = facility_Address.City.Value;
             oAddress.myState = facility_Address.StateOrProvince.Value;
             oAddress.myZipcode = facility_Address.ZipOrPostalCode.Value;
+            oAddress.myCounty = facility_Address.CountyParishCode.Value;
             oAddress.myAddressType = facility_Address.AddressType.Value;
             oAddress.CensusTract = facility_Address.CensusTract.Value;
 
@@ -301,7 +302,7 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
                 }
 
                 //SPM
-                if (((p.myBloodLeadTests[typeCounter].TestMethod == "BLDU" & specObsFound) || (spm.SpecimenTypeModifierRepetitionsUsed > 0)) || specObsFound)
+                if ((p.myBloodLeadTests[typeCounter].TestMethod == "BLDU" & specObsFound) || (spm.SpecimenTypeModifierRepetitionsUsed > 0))
                 {
 
                     try

@@ -69,36 +69,35 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
                 RequiredDataValidator ot = new RequiredDataValidator(
                     ELRParseLogic.DataFieldValidator.ValidationDataType.DataDate);
                 // The tiered date prefers OBR-7. OBX-14 is the fallback, and a validation error is
-                // recorded only when both are missing or invalid.
-                if (ot.isValid(obrSeg[j].ObservationDateTime.TimeOfAnEvent.GetAsDate()))
+                // recorded when both are missing, or when a date that is read is malformed.
+                try
                 {
-                    try
+                    if (ot.isValid(obrSeg[j].ObservationDateTime.TimeOfAnEvent.GetAsDate()))
                     {
                         p.myBloodLeadTests[j].TieredDate = obrSeg[j].ObservationDateTime.TimeOfAnEvent.GetAsDate();
                     }
-                    catch (NHapi.Base.HL7Exception)
+                    else if (p.myBloodLeadTests[j].TieredDate == DateTime.MinValue &&
+                        ot.isValid(obx.DateTimeOfTheObservation.TimeOfAnEvent.GetAsDate()))
+                    {
+                        // Get from OBX-14 instead
+                        p.myBloodLeadTests[j].TieredDate = obx.DateTimeOfTheObservation.TimeOfAnEvent.GetAsDate();
+
+                    }
+                    else
                     {
                         p.myBloodLeadTests[j].addValidationError("*Observation Time", "Missing Required Data Element");
                     }
 
+                    // The analysis date comes only from OBX-14. It is set independently of the tiered
+                    // date, so one OBX-14 value can fill both fields.
+                    if (ot.isValid(obx.DateTimeOfTheObservation.TimeOfAnEvent.GetAsDate()))
+                    {
+                        p.myBloodLeadTests[j].AnalysisDate = obx.DateTimeOfTheObservation.TimeOfAnEvent.GetAsDate();
+                    }
                 }
-                else if (p.myBloodLeadTests[j].TieredDate == DateTime.MinValue &&
-                    ot.isValid(obx.DateTimeOfTheObservation.TimeOfAnEvent.GetAsDate()))
-                {
-                    // Get from OBX-14 instead
-                    p.myBloodLeadTests[j].TieredDate = obx.DateTimeOfTheObservation.TimeOfAnEvent.GetAsDate();
-
-                }
-                else
+                catch (NHapi.Base.HL7Exception)
                 {
                     p.myBloodLeadTests[j].addValidationError("*Observation Time", "Missing Required Data Element");
-                }
-
-                // The analysis date comes only from OBX-14. It is set independently of the tiered
-                // date, so one OBX-14 value can fill both fields.
-                if (ot.isValid(obx.DateTimeOfTheObservation.TimeOfAnEvent.GetAsDate()))
-                {
-                    p.myBloodLeadTests[j].AnalysisDate = obx.DateTimeOfTheObservation.TimeOfAnEvent.GetAsDate();
                 }
 
                 // The test method is taken from the first non-empty part of OBR-15, in this order:
@@ -417,13 +416,13 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
                 p.MedicaidNumber = "";
             }
 
-            // PID-4 always overwrites the medical record number from PID-3. It clears that number
-            // to empty when PID-4 is absent.
+            // PID-4 overwrites the medical record number from PID-3. Without either the number is
+            // empty.
             if (rdVal.isValid(oru.GetPATIENT_RESULT().PATIENT.PID.GetAlternatePatientIDPID(0).ID.Value))
             {
                 p.MedicalRecordNumber = oru.GetPATIENT_RESULT().PATIENT.PID.GetAlternatePatientIDPID(0).ID.Value;
             }
-            else
+            else if (!rdVal.isValid(p.MedicalRecordNumber))
             {
                 p.MedicalRecordNumber = "";
             }
@@ -496,13 +495,12 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
             p.NamePrefix = oru.GetPATIENT_RESULT().PATIENT.PID.GetPatientName(0).PrefixEgDR.Value;
             p.NameSuffix = oru.GetPATIENT_RESULT().PATIENT.PID.GetPatientName(0).SuffixEgJRorIII.Value;
 
-            // PID-19 always overwrites any SSN taken from PID-3, and sets it to empty when PID-19
-            // is invalid.
+            // PID-19 overwrites any SSN taken from PID-3. Without either the SSN is empty.
             if (rdVal.isValid(oru.GetPATIENT_RESULT().PATIENT.PID.SSNNumberPatient.Value))
             {
                 p.SocialSecurityNumber = oru.GetPATIENT_RESULT().PATIENT.PID.SSNNumberPatient.Value;
             }
-            else
+            else if (!rdVal.isValid(p.SocialSecurityNumber))
             {
                 p.SocialSecurityNumber = "";
             }
@@ -708,6 +706,7 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
             a.myCityName = facilityAddress.City.Value;
             a.myState = facilityAddress.StateOrProvince.Value;
             a.myZipcode = facilityAddress.ZipOrPostalCode.Value;
+            a.myCounty = facilityAddress.CountyParishCode.Value;
             a.myAddressType = facilityAddress.AddressType.Value;
             a.CensusTract = facilityAddress.CensusTract.Value;
             m.OrganizationAddress = a;
