@@ -69,7 +69,7 @@ namespace ElrParsing.Tests
         public void CompareOfStringsPutsTheFixedValueFirst()
         {
             Assert.True(new CompareValidator("b", ValidationDataType.DataString, Op.GreaterThan).isValid("a"));
-            Assert.False(new CompareValidator("b", ValidationDataType.ProperName, Op.EqualTo).isValid("b"));
+            Assert.True(new CompareValidator("b", ValidationDataType.ProperName, Op.EqualTo).isValid("b"));
         }
     }
 }

@@ -123,10 +123,10 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
             // takes string HL7DateString ( yyyymmdd ) to date variable
             try
             {
-                // Drops everything from the last '-' on, so "20240101120000-0500" parses as local
-                // time with the offset discarded; a null input fails here and is reported as an
-                // HL7Exception.
-                HL7DateString = HL7DateString.Substring(0, (HL7DateString.LastIndexOf("-") == -1 ? HL7DateString.Length : HL7DateString.LastIndexOf("-")));
+                // Drops everything from the last '-' or '+' on, so "20240101120000-0500" parses as
+                // local time with the offset discarded; a null input fails here and is reported as
+                // an HL7Exception.
+                HL7DateString = HL7DateString.Substring(0, (HL7DateString.LastIndexOfAny(new[] { '-', '+' }) == -1 ? HL7DateString.Length : HL7DateString.LastIndexOfAny(new[] { '-', '+' })));
                 string[] m_sDateTimeFormats = new string[] { LongDateTimeFormat, ShortDateTimeFormat, LongDateTimeFormatWithSecond };
                 DateTime dt = DateTime.MinValue;
                 // The formats are all digits, so the current culture only affects the calendar

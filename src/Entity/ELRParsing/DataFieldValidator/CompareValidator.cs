@@ -200,13 +200,12 @@ namespace DALRIVIK.Lead.HHLPSS.Entity.ELRParsing.DataFieldValidator
                 compareObject = dataObject;
                 try
                 {
-                    // ProperName has no case here, so isValid returns false for it without calling
-                    // compareValues.
                     switch (MyValidationDataType)
                     {
 
 
 
+                        case ValidationDataType.ProperName:
                         case ValidationDataType.DataString:
                             
                             retVal = compareValues((string)dataObject);
