@@ -421,7 +421,6 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
                 {
                     //CWE = Coded with Exceptions 
                     NHapi.Model.V251.Datatype.CWE cwe = (NHapi.Model.V251.Datatype.CWE)var.Data;
-                    #region Replacement Code
                     // The coded result chain, in order: primary identifier and text, then
                     // alternate identifier and text, then the coding system names as a last
                     // resort. Each later step fills only what is still empty.
@@ -464,14 +463,12 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
                             p.myBloodLeadTests[typeCounter].TestResultString = cwe.NameOfAlternateCodingSystem.Value;
                         }
                     }
-                    #endregion Replacement Code
 
                 }
                 else if (p.myBloodLeadTests[typeCounter].ResultTypeCode == "CE")
                 {
                     //CE = Coded Element
                     NHapi.Model.V251.Datatype.CE ce = (NHapi.Model.V251.Datatype.CE)var.Data;
-                    #region Replacement Code
                     // Same fallback order as the CWE branch above.
                     if (ce.Identifier.Value != null)
                     {
@@ -512,7 +509,6 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
                             p.myBloodLeadTests[typeCounter].TestResultString = ce.NameOfAlternateCodingSystem.Value;
                         }
                     }
-                    #endregion Replacement Code
 
                 }
                 

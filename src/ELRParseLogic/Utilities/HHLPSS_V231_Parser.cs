@@ -189,7 +189,6 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
                 p.myBloodLeadTests[j].AnalyzingLabID = obx.ProducerSID.Identifier.Value;
 
 
-                // 03V02
                 p.myBloodLeadTests[j].LaboratoryCode = obx.ProducerSID.Identifier.Value;
 
                 // Only the first repetition of OBX-5 is read. Its runtime type must match OBX-2,
@@ -352,7 +351,7 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
             }
             else
             {
-                p.addValidationError("*DateofBirth", dtchk.ValidationError); // 03V02
+                p.addValidationError("*DateofBirth", dtchk.ValidationError);
                 p.requiredElements = false;
             }
 
@@ -427,7 +426,6 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
                 p.MedicalRecordNumber = "";
             }
 
-            // 03V02 Validation
             if (rdVal.isValid(oru.GetPATIENT_RESULT().PATIENT.PID.Sex.Value))
             {
                 // HHLPSSGender needs a non-null code, which the validity check above ensures.
@@ -438,7 +436,6 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
                 p.myGender = "";
             }
 
-            //03V02
             p.LanguageSpoken = oru.GetPATIENT_RESULT().PATIENT.PID.PrimaryLanguage.Identifier.Value;
 
             p.DeceasedIndicator = oru.GetPATIENT_RESULT().PATIENT.PID.PatientDeathIndicator.Value;
@@ -526,7 +523,6 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
                 p.StateIdentifier = "";
             }
 
-            // 03V02
             p.myPhoneNumbers = getPatientPhoneNumbers(oru.GetPATIENT_RESULT().PATIENT.PID);
             p.RaceList = getPatientRaces(oru.GetPATIENT_RESULT().PATIENT.PID);
             p.EthnicGroupList = getPatientEthnicGroups(oru.GetPATIENT_RESULT().PATIENT.PID);
@@ -578,7 +574,6 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
         public static void setProvider(ORU_R01 oru, ref ELRPatient p)
         {
             ELRProviderDTO pr = new ELRProviderDTO();
-            // 03V02  
             OBR obrSeg = oru.GetPATIENT_RESULT().GetORDER_OBSERVATION().OBR;
             XCN provider = obrSeg.GetOrderingProvider(0);
             if (provider.FamilyLastName.FamilyName.Value != null && provider.FamilyLastName.FamilyName.Value != string.Empty)
