@@ -754,24 +754,24 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.BusinessObjects
 
             newPat.Patient.Sex = this.getGender();
 
-            int? speactId = null;
-            string speactText = String.Empty;
+            int? ethnicityId = null;
+            string ethnicityText = String.Empty;
             
             // Only the first ethnic group is used. A non-null but empty array would throw here.
             if (EthnicGroupList != null)
             {
-                speactId = EthnicGroupList[0].HHLPSSVocabValue();
+                ethnicityId = EthnicGroupList[0].HHLPSSVocabValue();
                 if (EthnicGroupList[0].DisplayValue != null)
                 {
-                    speactText = EthnicGroupList[0].DisplayValue;
+                    ethnicityText = EthnicGroupList[0].DisplayValue;
                 }
                 else
                 {
-                    speactText = EthnicGroupList[0].EthnicGroupDescription();
+                    ethnicityText = EthnicGroupList[0].EthnicGroupDescription();
                 }
             }
 
-            newPat.Patient.Ethnicity = IdDescriptionDTO.Create(speactId, speactText);
+            newPat.Patient.Ethnicity = IdDescriptionDTO.Create(ethnicityId, ethnicityText);
 
             var raceIdVal = this.getRaceList();
             if (raceIdVal.Count > 0)

@@ -349,13 +349,13 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
 
                 }
 
-                NHapi.Model.V251.Datatype.XCN[] spmCollectors = obr[typeCounter].GetCollectorIdentifier();
+                NHapi.Model.V251.Datatype.XCN[] collectors = obr[typeCounter].GetCollectorIdentifier();
 
                 // Only the first collector is used, for the referring lab name and id.
-                if (spmCollectors.Length > 0)
+                if (collectors.Length > 0)
                 {
-                    p.myBloodLeadTests[typeCounter].ReferringLabName = spmCollectors[0].FamilyName.Surname.Value;
-                    p.myBloodLeadTests[typeCounter].ReferringLabID = spmCollectors[0].IDNumber.Value;
+                    p.myBloodLeadTests[typeCounter].ReferringLabName = collectors[0].FamilyName.Surname.Value;
+                    p.myBloodLeadTests[typeCounter].ReferringLabID = collectors[0].IDNumber.Value;
                 }
 
                 //OBX
@@ -394,14 +394,14 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
                 }
 
 
-                NHapi.Base.Model.Varies var = observation.GetObservationValue(0);
+                NHapi.Base.Model.Varies result = observation.GetObservationValue(0);
                 // The casts rely on OBX-2 matching the datatype NHapi parsed into OBX-5. Value
                 // types other than SN, NM, CWE and CE leave the result empty, and such tests get
                 // the missing result error below.
                 if (p.myBloodLeadTests[typeCounter].ResultTypeCode == "SN")
                 {
                     //SN = Structured Numeric
-                    NHapi.Model.V251.Datatype.SN sn = (NHapi.Model.V251.Datatype.SN)var.Data;
+                    NHapi.Model.V251.Datatype.SN sn = (NHapi.Model.V251.Datatype.SN)result.Data;
                     p.myBloodLeadTests[typeCounter].TestResultString = sn.Num1.Value; //The default (Only) behavior is to store the real value as a string to eliminate any normalization or priority checks with in the system.  
                     p.myBloodLeadTests[typeCounter].ResultComparator = sn.Comparator.Value;
                     //in some rare instance the comparator is in the actual result. Move it to the correct location(s) 
@@ -414,13 +414,13 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
                 else if (p.myBloodLeadTests[typeCounter].ResultTypeCode == "NM")
                 {
                     //NM = Numeric
-                    NHapi.Model.V251.Datatype.NM nm = (NHapi.Model.V251.Datatype.NM)var.Data;//obx > valueType = NM
+                    NHapi.Model.V251.Datatype.NM nm = (NHapi.Model.V251.Datatype.NM)result.Data;//obx > valueType = NM
                     p.myBloodLeadTests[typeCounter].TestResultString = nm.Value;
                 }
                 else if (p.myBloodLeadTests[typeCounter].ResultTypeCode == "CWE")
                 {
                     //CWE = Coded with Exceptions 
-                    NHapi.Model.V251.Datatype.CWE cwe = (NHapi.Model.V251.Datatype.CWE)var.Data;
+                    NHapi.Model.V251.Datatype.CWE cwe = (NHapi.Model.V251.Datatype.CWE)result.Data;
                     // The coded result chain, in order: primary identifier and text, then
                     // alternate identifier and text, then the coding system names as a last
                     // resort. Each later step fills only what is still empty.
@@ -468,7 +468,7 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
                 else if (p.myBloodLeadTests[typeCounter].ResultTypeCode == "CE")
                 {
                     //CE = Coded Element
-                    NHapi.Model.V251.Datatype.CE ce = (NHapi.Model.V251.Datatype.CE)var.Data;
+                    NHapi.Model.V251.Datatype.CE ce = (NHapi.Model.V251.Datatype.CE)result.Data;
                     // Same fallback order as the CWE branch above.
                     if (ce.Identifier.Value != null)
                     {
@@ -699,9 +699,9 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
             ELRPatientEthnicGroupDTO[] ethnicGroups = new ELRPatientEthnicGroupDTO[pSeg.EthnicGroupRepetitionsUsed];
 
             int count = 0;
-            foreach (NHapi.Model.V251.Datatype.CE ethnicGorupRecord in pidEthnicGroup)
+            foreach (NHapi.Model.V251.Datatype.CE ethnicGroupRecord in pidEthnicGroup)
             {
-                ethnicGroups[count] = new ELRPatientEthnicGroupDTO(ethnicGorupRecord.Identifier.Value, ethnicGorupRecord.Text.Value);
+                ethnicGroups[count] = new ELRPatientEthnicGroupDTO(ethnicGroupRecord.Identifier.Value, ethnicGroupRecord.Text.Value);
                 count++;
             }
             return ethnicGroups;

@@ -740,15 +740,15 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
         public static ELRPatientEthnicGroupDTO[] getPatientEthnicGroups(PID pSeg)
         {
             CE[] patientEthnicGroups = pSeg.GetEthnicGroup();
-            ELRPatientEthnicGroupDTO[] NKs = new ELRPatientEthnicGroupDTO[pSeg.EthnicGroupRepetitionsUsed];
+            ELRPatientEthnicGroupDTO[] ethnicGroups = new ELRPatientEthnicGroupDTO[pSeg.EthnicGroupRepetitionsUsed];
 
             int j = 0;
             foreach (CE pei in patientEthnicGroups)
             {
-                NKs[j] = new ELRPatientEthnicGroupDTO(pei.Identifier.Value, pei.Text.Value);
+                ethnicGroups[j] = new ELRPatientEthnicGroupDTO(pei.Identifier.Value, pei.Text.Value);
                 j++;
             }
-            return NKs;
+            return ethnicGroups;
         }
 
         public static ELRPatientRaceDTO[] getPatientRaces(PID pSeg)

@@ -139,12 +139,12 @@ namespace DALRIVIK.Lead.HHLPSS.Service.Logic.BusinessObjects.ELRProcessing
                 }
             }
 
-            catch (Exception HL7MesageCTOR)
+            catch (Exception ex)
             {
-                logger($"Failed in HL7Message CTOR at line {position} and status {positionStatus} due to the following exception {Environment.NewLine}{HL7MesageCTOR}");
+                logger($"Failed in HL7Message CTOR at line {position} and status {positionStatus} due to the following exception {Environment.NewLine}{ex}");
                 // Any failure, including the version exceptions above, is logged and rethrown
                 // wrapped, keeping line and status for diagnosis.
-                throw new Exception($"Failed in HL7Message CTOR at line {position} and status {positionStatus}", HL7MesageCTOR); // the caller can catch other exceptions, but this could help diagnose where the program fails.
+                throw new Exception($"Failed in HL7Message CTOR at line {position} and status {positionStatus}", ex); // the caller can catch other exceptions, but this could help diagnose where the program fails.
             }
 
         }
