@@ -1162,8 +1162,6 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.BusinessObjects
         {
             RecordOrgDTO inst = new RecordOrgDTO();
             inst.OrgName = this.PatientMedicalOrganization.OrganizationName;
-            string instCode = this.PatientMedicalOrganization.OrganizationCodeIdentifier;
-            string instType = this.PatientMedicalOrganization.OrganizationType;
             return (inst);
         }
 
@@ -1243,7 +1241,6 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.BusinessObjects
             if (this.RaceList != null)
             {
                 IList<IdDescriptionDTO> RaceIdVal = new List<IdDescriptionDTO>(this.RaceList.Length);
-                int cnt = 0;
                 foreach (ELRPatientRaceDTO race in RaceList)
                 {
                     if (race.DisplayValue == null)
@@ -1254,7 +1251,6 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.BusinessObjects
                     {
                         RaceIdVal.Add(IdDescriptionDTO.Create(race.HHLPSSVocabValue(), race.DisplayValue));
                     }
-                    cnt += 1;
                 }
                 return RaceIdVal;
             }
@@ -1431,8 +1427,8 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.BusinessObjects
             {
                 elrcodeval = "blood";
             }
-            if (elrcodeval.ToUpper().Trim().ToString() == "EPP") { elrcodeval = "ep"; }
-            if (elrcodeval.ToUpper().Trim().ToString() == "HEMATOCRIT") { elrcodeval = "hemat"; }
+            if (elrcodeval.ToUpper().Trim() == "EPP") { elrcodeval = "ep"; }
+            if (elrcodeval.ToUpper().Trim() == "HEMATOCRIT") { elrcodeval = "hemat"; }
             switch (elrcodeval.ToUpper().Trim().Replace(" ", ""))
             {
                 case "ZINCPROTOPOPHYRIN":
@@ -1479,7 +1475,7 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.BusinessObjects
             {
                 elrcodeval = "ASV";
             }
-            else if (elrcodeval.ToUpper().ToString() == "UNK" || elrcodeval.ToUpper().ToString() == "OTHER")
+            else if (elrcodeval.ToUpper() == "UNK" || elrcodeval.ToUpper() == "OTHER")
             {
                 elrcodeval = "UNKNOWN";
             }

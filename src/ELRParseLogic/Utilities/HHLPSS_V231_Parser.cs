@@ -155,7 +155,6 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
                     p.myBloodLeadTests[j].LabMethod = "";
                 }
 
-                RequiredDataValidator rdVal = new RequiredDataValidator();
                 if (obrSeg[j].FillerOrderNumber != null &&
                     obrSeg[j].FillerOrderNumber.EntityIdentifier != null)
                 {
@@ -618,10 +617,9 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
         {
             eProv.AddressList = new List<ELRAddressDTO>();
             ELRAddressDTO pAddress = new ELRAddressDTO();
-            XAD addr = null;
 
-            ORC orcSeg = (ORC)oru.GetPATIENT_RESULT().GetORDER_OBSERVATION().ORC;
-            addr = orcSeg.GetOrderingProviderAddress(0);
+            ORC orcSeg = oru.GetPATIENT_RESULT().GetORDER_OBSERVATION().ORC;
+            XAD addr = orcSeg.GetOrderingProviderAddress(0);
             pAddress.myAddressText = addr.StreetAddress.Value;
             pAddress.myAddressLine2 = addr.OtherDesignation.Value;
             pAddress.myCityName = addr.City.Value;

@@ -128,12 +128,10 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
                 // an HL7Exception.
                 HL7DateString = HL7DateString.Substring(0, (HL7DateString.LastIndexOfAny(new[] { '-', '+' }) == -1 ? HL7DateString.Length : HL7DateString.LastIndexOfAny(new[] { '-', '+' })));
                 string[] m_sDateTimeFormats = new string[] { LongDateTimeFormat, ShortDateTimeFormat, LongDateTimeFormatWithSecond };
-                DateTime dt = DateTime.MinValue;
                 // The formats are all digits, so the current culture only affects the calendar
                 // used.
                 System.Globalization.CultureInfo cultureInfo = System.Threading.Thread.CurrentThread.CurrentCulture;
-                dt = DateTime.ParseExact(HL7DateString, m_sDateTimeFormats, cultureInfo, System.Globalization.DateTimeStyles.NoCurrentDateDefault);
-                return dt;
+                return DateTime.ParseExact(HL7DateString, m_sDateTimeFormats, cultureInfo, System.Globalization.DateTimeStyles.NoCurrentDateDefault);
             }
 
             catch (Exception ex)
@@ -237,13 +235,11 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
         /// </summary>
         public static void parseMessage(IMessage m, string version)
         {
-            AbstractMessage msgAll;
             ELRPatient p = null;
 
             if (version == "2.3.1")
             {
-                msgAll = m as ORU_R01;
-                p = getPatient((ORU_R01)msgAll);
+                p = getPatient(m as ORU_R01);
             }
 
             if (p != null)
@@ -265,8 +261,7 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
         }
         public static ELRPatient getPatient(ORU_R01 oru)
         {
-            ELRPatient myPatient = HHLPSS_V231_Parser.getPatient(oru);
-            return myPatient;
+            return HHLPSS_V231_Parser.getPatient(oru);
         }
         /// <summary>
         /// Dispatches to the parser that matches the HL7 version; a message of the wrong type for
