@@ -783,7 +783,7 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.BusinessObjects
                 newPat.Patient.Race = new List<IdDescriptionDTO>();
                 // When no race is given, the patient gets a single "Unknown" race entry with the
                 // system's Id.
-                newPat.Patient.Race.Add(IdDescriptionDTO.Create(3915, "Unknown"));
+                newPat.Patient.Race.Add(IdDescriptionDTO.Create((int)PersonRaceEnum.Unknown, "Unknown"));
             }
 
             newPat.Patient.LanguageSpoken.CodedValue = this.languageSpoken;

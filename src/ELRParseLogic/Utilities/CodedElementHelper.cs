@@ -22,8 +22,8 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
             //we hardcode this because "non-hispanic" is a seperate entry in vocab enum option 
             //but also counts as part of the "not spanish origin" enum option
             //so we needed a way to go get this option.  Also enum description key must be kept a certain way for legacy to work!
-            int non_hispanic = 2959;
-            int nBestMatch = 2961;  //not reported as a fall back default
+            int non_hispanic = (int)PersonEthnicGroupEnum.NotSpanishOrigin;
+            int nBestMatch = (int)PersonEthnicGroupEnum.NotReported;  //not reported as a fall back default
 
             string strDesc = dto.EthnicGroupDescription();
             // Enum.GetValues yields values in ascending order, so when the text appears in several
@@ -67,7 +67,7 @@ namespace DALRIVIK.Lead.HHLPSS.ELRParseLogic.Utilities
         /// </summary>
         public static int HHLPSSVocabValue(this ELRPatientRaceDTO dto)
         {
-            int unknown = 3915;
+            int unknown = (int)PersonRaceEnum.Unknown;
             return firstContaining(typeof(PersonRaceEnum), dto.RaceDescription())
                 ?? (dto.DisplayValue != null ? firstContaining(typeof(PersonRaceEnum), removeSpaces(dto.DisplayValue)) : null)
                 ?? unknown;
